@@ -120,11 +120,11 @@ public class AdsManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unity Ads reports back to this object, not to caller.
+	/// Unity Ads reports back to caller.
 	/// </summary>
 	public void ShowUnityAd(GameObject caller, bool isRewarded){
 		callSender = caller;
-		unityAd.ShowAd(gameObject, isRewarded);
+		unityAd.ShowAd(caller, isRewarded);
 	}
 
 	public void ShowUnityAd(UnityAction onSuccessEvent, bool isRewarded){

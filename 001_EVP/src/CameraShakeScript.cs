@@ -19,12 +19,10 @@ public class CameraShakeScript : MonoBehaviour {
 
 	void Awake()
 	{
-		// camShakeDuration is only captured when camTransform is found here; an assigned transform
-		// leaves it at zero, so ShakeCamera would then stop at once.
 		if (camTransform == null) {
 			camTransform = GetComponent(typeof(Transform)) as Transform;
-			camShakeDuration = shakeDuration;
 		}
+		camShakeDuration = shakeDuration;
 	}
 
 	void OnEnable()

@@ -174,9 +174,8 @@ public class CarCollisionDetectionScript : MonoBehaviour {
 			return;
 		}else if(collider.name.Contains("CheckPoint")){
 			GameObject checkPoint = collider.transform.parent.gameObject;
-			// prevCheckpoint is set on the first checkpoint and never cleared, so the star effect
-			// and star count happen only once per run.
-			if(prevCheckpoint == null){
+			// A checkpoint entered again before it is gone counts no second star.
+			if(prevCheckpoint != collider.gameObject){
 			GameObject starFX =	(GameObject)Instantiate(starParticles, collider.transform.position, collider.transform.rotation);
 				checkPoint.GetComponent<AudioSource>().Play();
 				Constansts.starCount++;

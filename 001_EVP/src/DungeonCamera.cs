@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class DungeonCamera : MonoBehaviour {
+public partial class DungeonCamera : MonoBehaviour {
 	//the camera will follow that object
 	public GameObject  target;
 	public Vector3 offset;

@@ -110,6 +110,7 @@ public class LevelCompleteScript : MonoBehaviour
 		}
 
 		adsManager.LogEvent ("Level " + Constansts.levelNum + " Completed");
+		StartCoroutine (ShowMenu (0.5f));
 	}
 
 	private IEnumerator ShowMenu(float delay)
@@ -217,9 +218,10 @@ public class LevelCompleteScript : MonoBehaviour
 			buttonSound.Play ();
 		}
 
-		// Unlike the other exits, this one leaves ignoreCollision and isNeutral unchanged.
 		Constansts.isLevelComplete = false;
 		Constansts.isLevelFail = false;
+		Constansts.ignoreCollision = false;
+		Constansts.isNeutral = false;
 		Application.LoadLevel ("LevelSelection");
 	}
 

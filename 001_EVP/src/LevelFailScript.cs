@@ -42,6 +42,7 @@ public class LevelFailScript : MonoBehaviour
 		Constansts.gamePlayAdCount++;
 
 		adsManager.LogEvent ("Level " + Constansts.levelNum + " Failed");
+		StartCoroutine (ShowMenu (0.5f));
 	}
 
 	private IEnumerator ShowMenu(float delay)

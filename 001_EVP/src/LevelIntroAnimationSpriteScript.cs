@@ -23,12 +23,10 @@ public class LevelIntroAnimationSpriteScript : MonoBehaviour
 		bgNum = 0;
 
 		int starsCount = PlayerPrefs.GetInt ("Level" + levelNum + "Stars");
-		// Only enabling is done here, so stars that were switched on earlier stay on when the
-		// count is lower.
-		for (int i = 0; i < starsCount; i++)
+		for (int i = 0; i < 3; i++)
 		{
 			GameObject star = stars.GetChild (i).gameObject;
-			star.SetActive (true);
+			star.SetActive (i < starsCount);
 		}
 
 		for (int i = 0; i < transform.childCount; i++)

@@ -41,11 +41,10 @@ public class PassengerSpawnerScript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Rerolls until it gets an index not used yet; only 0 to 2 are drawn, so with more than three
-	/// passengers this never returns.
+	/// Rerolls until it gets an index not used yet.
 	/// </summary>
 	int GetRandomNum(){
-		int randomInt = Random.Range(0,3);
+		int randomInt = Random.Range(0,passengers.Length);
 		if(indexArray.Contains(randomInt))
 			randomInt = GetRandomNum();
 		return randomInt;

@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Net;
 using System.IO;
-using UnityEngine.UI.Extensions;
-using UnityEngine.UI.Extensions.Examples;
 
 /// <summary>
 /// Captures the screen into a texture, shows it as a sprite in the snapshot panel, and saves it to

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityStandardAssets.Vehicles.Car;
 
 /// <summary>
 /// Drives the engine-on and engine-off loop pitch and volume from the averaged rear wheel RPM.
@@ -28,6 +27,12 @@ public class SoundScript : MonoBehaviour {
 		}
 	}
 
+	public void EnableSounds() {
+		if (PlayerPrefs.GetInt ("Sfx", 0) == 0) {
+			transform.Find ("Sounds").gameObject.SetActive (true);
+		}
+	}
+
 	public void InputValues(float inputValue, bool isAccPressed) {
 		if (isChangingGear) {
 			return;
@@ -44,9 +49,7 @@ public class SoundScript : MonoBehaviour {
 
 		if (pitchOffset < 0.8f) {
 			pitchOffset += 0.1f * Time.deltaTime;
-			// The clamp caps pitchOffset at 0.6, so after any gear change it never returns to 0.8
-			// and keeps creeping up to 0.6.
-			pitchOffset = Mathf.Clamp (pitchOffset, 0f, 0.6f);
+			pitchOffset = Mathf.Clamp (pitchOffset, 0f, 0.8f);
 		}
 
 		if ((!pressed && isAccPressed)) {

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.Vehicles.Car;
-using UnityStandardAssets.Utility;
 
 public class VehicleHealthScript : MonoBehaviour {
 

@@ -19,7 +19,7 @@ public class CameraControl : MonoBehaviour
         i = 0;
         // Slot order sets the switching cycle: follow, fixed views, the two look-at views, then
         // dungeon views.
-        cameraScriptArray[i] = (MonoBehaviour)transform.GetComponent("CamSmoothFollow");
+        cameraScriptArray[i] = (MonoBehaviour)transform.GetComponent("CamSmoothFollowScript");
         i++;
         Component[] scripts = transform.GetComponents(typeof(CamFixTo));
         for (int e = 0; e < scripts.Length; e++)

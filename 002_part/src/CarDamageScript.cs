@@ -51,7 +51,7 @@ public class CarDamageScript : MonoBehaviour
                 fireParticles.SetActive(true);
                 StartCoroutine(ActivateTheCamera(2f));
                 StartCoroutine(BlastTheCar(5f));
-                gameObject.SendMessage("GameOver");
+                gameObject.SendMessage("GameOver", collision);
                 break;
             }
         }
@@ -72,7 +72,7 @@ public class CarDamageScript : MonoBehaviour
         yield return new WaitForSeconds(delay);
         // Detached so deactivating this car does not also hide the camera.
         carDestroyedCamera.transform.parent = null;
-        carDestroyedCamera.SendMessage("Shake");
+        carDestroyedCamera.SendMessage("ShakeCamera");
         Instantiate(destroyedCar, transform.position, transform.rotation);
         gameObject.SetActive(false);
     }
