@@ -32,6 +32,11 @@ public abstract class GameTest
 		return obj;
 	}
 
+	protected static void NoErrors()
+	{
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error"));
+	}
+
 	protected static T Add<T>(string name, Transform parent = null) where T : Component
 	{
 		return Obj(name, parent).AddComponent<T>();

@@ -151,12 +151,6 @@ public class RewindScript : MonoBehaviour
 		recordedTime = 0f;
 		isRewinding = false;
 		Constansts.isRewinding = false;
-		// A drowned bus had its camera stopped; the rewind undoes that too.
-		LookAtTargetScript lookAt = carCollision.mainCamera.GetComponent<LookAtTargetScript>();
-		if (lookAt != null && lookAt.enabled)
-		{
-			carCollision.mainCamera.SendMessage("StartCamera");
-		}
 		carCollision.ContinueFromCrash();
 	}
 
