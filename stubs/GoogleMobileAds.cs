@@ -136,8 +136,14 @@ namespace GoogleMobileAds.Api
 
 	public class RewardBasedVideoAd
 	{
-		private static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+		private static RewardBasedVideoAd instance = new RewardBasedVideoAd();
 		private bool loaded;
+
+		// The host's new scene starts with a fresh video ad, as a new app start would.
+		static RewardBasedVideoAd()
+		{
+			Engine.Resetting += () => instance = new RewardBasedVideoAd();
+		}
 
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
