@@ -95,12 +95,42 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class InterstitialAd
+	// A full-screen ad is shown once per load.
+	public abstract class FullScreenAd
 	{
-		private readonly string adUnitId;
-		private bool loaded;
+		protected bool loaded;
 
 		public event EventHandler<EventArgs> OnAdClosed;
+
+		protected void Load(string what)
+		{
+			loaded = AdNetwork.Load(this, what, null, null);
+		}
+
+		public bool IsLoaded()
+		{
+			return loaded;
+		}
+
+		protected bool Shown(string what)
+		{
+			if (!loaded)
+				return false;
+			loaded = false;
+			Debug.Log("Google Mobile Ads: " + what + " shown");
+			return true;
+		}
+
+		protected void Closed()
+		{
+			if (OnAdClosed != null)
+				OnAdClosed(this, EventArgs.Empty);
+		}
+	}
+
+	public class InterstitialAd : FullScreenAd
+	{
+		private readonly string adUnitId;
 
 		public InterstitialAd(string adUnitId)
 		{
@@ -109,23 +139,14 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
-			loaded = AdNetwork.Load(this, "interstitial " + adUnitId, null, null);
+			Load("interstitial " + adUnitId);
 		}
 
-		public bool IsLoaded()
-		{
-			return loaded;
-		}
-
-		// An interstitial is shown once; the user closes it at once here.
+		// The user closes the interstitial at once here.
 		public void Show()
 		{
-			if (!loaded)
-				return;
-			loaded = false;
-			Debug.Log("Google Mobile Ads: interstitial shown");
-			if (OnAdClosed != null)
-				OnAdClosed(this, EventArgs.Empty);
+			if (Shown("interstitial"))
+				Closed();
 		}
 
 		public void Destroy()
@@ -134,10 +155,9 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class RewardBasedVideoAd
+	public class RewardBasedVideoAd : FullScreenAd
 	{
 		private static RewardBasedVideoAd instance = new RewardBasedVideoAd();
-		private bool loaded;
 
 		// The host's new scene starts with a fresh video ad, as a new app start would.
 		static RewardBasedVideoAd()
@@ -146,7 +166,6 @@ namespace GoogleMobileAds.Api
 		}
 
 		public event EventHandler<Reward> OnAdRewarded;
-		public event EventHandler<EventArgs> OnAdClosed;
 
 		private RewardBasedVideoAd()
 		{
@@ -159,25 +178,17 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			loaded = AdNetwork.Load(this, "rewarded video " + adUnitId, null, null);
-		}
-
-		public bool IsLoaded()
-		{
-			return loaded;
+			Load("rewarded video " + adUnitId);
 		}
 
 		// The user watches the whole video: rewarded, then closed.
 		public void Show()
 		{
-			if (!loaded)
+			if (!Shown("rewarded video"))
 				return;
-			loaded = false;
-			Debug.Log("Google Mobile Ads: rewarded video shown");
 			if (OnAdRewarded != null)
 				OnAdRewarded(this, new Reward { Type = "Reward", Amount = 1 });
-			if (OnAdClosed != null)
-				OnAdClosed(this, EventArgs.Empty);
+			Closed();
 		}
 	}
 }
