@@ -5,6 +5,9 @@ namespace EVP
 {
 	public class VehicleStandardInput : MonoBehaviour
 	{
+		public float steerValue;
+		public float handbrakeValue;
+		public float motorInput;
 	}
 }
 

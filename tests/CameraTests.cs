@@ -118,9 +118,10 @@ public class CameraTests : GameTest
 	}
 
 	[Fact]
-	public void EscapePausesThenResumes()
+	public void EscapePausesThenResumesAtTheScaleBefore()
 	{
 		Manager();
+		Time.timeScale = 0.1f;
 		Host.PressKey(KeyCode.Escape);
 		Host.Step();
 		Assert.True(dialog.activeSelf);
@@ -128,7 +129,7 @@ public class CameraTests : GameTest
 		Host.PressKey(KeyCode.Escape);
 		Host.Step();
 		Assert.False(dialog.activeSelf);
-		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0.1f, Time.timeScale);
 	}
 
 	[Fact]

@@ -120,7 +120,9 @@ public class CrashTests : GameTest
 		Run(0.05f);
 		True(On(hitCam) && !On(cam) && On(crashText) && rb.isKinematic);
 		Run(1.8f);
-		Equal(19.7f, hitCam.transform.position.x, 2);
+		Transform h = hitCam.transform;
+		Equal(19.7f, h.position.x, 2);
+		True(Vector3.Dot(h.forward, (new Vector3(10, 0, 0) - h.position).normalized) > 0.999f);
 		False(On(crashText) || On(video));
 		Run(1.7f);
 		True(On(video) && !On(fail));
@@ -156,12 +158,13 @@ public class CrashTests : GameTest
 	}
 
 	[Fact]
-	public void WaterStopsCameraAndOffersRewind()
+	public void WaterStopsCameraThenSavedRewindRestartsItAndCrashSounds()
 	{
 		Level();
+		PlayerPrefs.SetInt("Rewinds", 1);
 		var look = A<LookAtTargetScript>(cam);
 		look.enabled = false;
-		A<CamSmoothFollowScript>(cam);
+		var follow = A<CamSmoothFollowScript>(cam);
 		A<TopViewCameraScript>(cam);
 		A<CameraOrbitScript>(cam);
 		A<CameraManager>(cam).windScreen = new Material();
@@ -169,7 +172,9 @@ public class CrashTests : GameTest
 		Trigger(bus, Add<BoxCollider>("Water", Obj("River").transform), TriggerPhase.Enter);
 		True(look.enabled && isLevelFail && crash.PlayCount == 0);
 		Run(2.1f);
-		True(On(video));
+		True(!look.enabled && follow.enabled && !isLevelFail && !On(video));
+		Crash();
+		Equal(1, crash.PlayCount);
 		NoErrors();
 	}
 
@@ -393,7 +398,8 @@ public class CrashTests : GameTest
 		True(Constants.isGameOver && On(dmg.fireParticles) && isLevelFail && crash.PlayCount == 1);
 		Run(4.5f);
 		True(On(dc) && On(fail) && !On(boom));
-		True((hitCam.transform.position + new Vector3(0, 3, -6) - dc.transform.position).magnitude < 0.05f);
+		Transform h = hitCam.transform;
+		True((h.position - h.forward * 6 + Vector3.up * 3 - dc.transform.position).magnitude < 0.05f);
 		Run(0.6f);
 		True(On(boom) && !On(bus));
 		NoErrors();

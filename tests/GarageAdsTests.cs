@@ -232,9 +232,15 @@ public class GarageAdsTests : GameTest
 		Host.Step();
 		button.ShowAd();
 		Assert.Equal(1, Logged("Unity Ads show default: Finished"));
+		for (int r = 0; r < 2; r++)
+		{
+			Host.AdResult = (UnityEngine.Advertisements.ShowResult)r;
+			button.ShowAd();
+		}
+		Assert.Equal(250, PlayerPrefs.GetInt("Coins"));
 		Host.NoAds = true;
 		button.ShowAd();
-		Assert.Equal(1, Logged("Unity Ads show"));
+		Assert.Equal(3, Logged("Unity Ads show"));
 		NoErrors();
 	}
 
@@ -252,7 +258,8 @@ public class GarageAdsTests : GameTest
 		panel.ShowInterstitial();
 		panel.ShowVideAd();
 		Assert.Equal(2, Logged("6300978111 loaded"));
-		Once("banner shown", "banner hidden", "interstitial shown", "rewardedVideo: Finished");
+		Once("banner shown", "banner hidden", "interstitial shown", "rewardedVideo: Finished", "Test panel video result: True");
+		NoErrors();
 	}
 
 	ScreenShotScript Snapshot()

@@ -201,13 +201,15 @@ public class LevelStartTests : GameTest
 		Constansts.ignoreCollision = true;
 		var rw = o.rewindScript;
 		rw.watchVideoDialog = Obj("W", null, false);
+		bus.transform.position = new Vector3(30, 0, 40);
 		o.OkClicked();
 		Host.Run(0.1f);
 		Assert.False(car.isAcceleratorPressed || bus.GetComponent<Rigidbody>().isKinematic || Constansts.ignoreCollision);
 		Assert.True(bus.transform.Find("Sounds").gameObject.activeSelf && o.gameplayUI.activeSelf && o.engineStart.activeSelf);
 		Assert.False(o.bg.activeSelf || o.dialog.activeSelf || o.okButton.activeSelf || o.CutScene.activeSelf);
 		Assert.True(shown.activeSelf && !hidden.activeSelf && o.buttonSound.PlayCount == 1);
-		Assert.Equal(-10f, follow.transform.position.z, 3);
+		Assert.Equal(30f, follow.transform.position.x, 3);
+		Assert.Equal(30f, follow.transform.position.z, 3);
 		rw.ShowRewindLevelFailDialog();
 		Assert.True(rw.watchVideoDialog.activeSelf);
 		NoErrors();
@@ -278,8 +280,12 @@ public class LevelStartTests : GameTest
 		var ip = Add<EVP.InputManager>("Input");
 		(ip.gearSound, ip.gearRImage) = (gear, new Sprite());
 		ip.AcceleratorDown(pedal);
+		ip.SteerRightDown();
+		ip.HandbrakeDown();
 		Assert.True(ip.IsAcceleratorPressed());
 		Host.Run(1f);
+		var v = bus.GetComponent<EVP.VehicleStandardInput>();
+		Assert.True(v.motorInput == 1f && v.steerValue == 1f && v.handbrakeValue == 1f);
 		Assert.InRange(timer.gameTime, 0.9f, 1.1f);
 		ip.AcceleratorUp(pedal);
 		ip.HandbrakeDown(pedal);
@@ -373,8 +379,11 @@ public class LevelStartTests : GameTest
 		Host.Run(1f);
 		Assert.True(ts.gameTime == 0f && ts.timeText.text == "");
 		GameObject.Find("Time").SendMessage("StartTimer");
-		Host.Run(61.2f);
-		Assert.Equal("01:01", ts.timeText.text);
+		foreach (var (s, text) in new[] { (19.9f, "00:19"), (39.8f, "00:59"), (0.5f, "01:00") })
+		{
+			Host.Run(s);
+			Assert.Equal(text, ts.timeText.text);
+		}
 		Constansts.isLevelComplete = true;
 		float t = ts.gameTime;
 		Host.Run(1f);

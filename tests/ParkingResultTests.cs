@@ -58,6 +58,27 @@ public class ParkingResultTests : GameTest
 		return s;
 	}
 
+	// The completion camera of a level that boards n passengers or none, and a bus whose wheels enter the spot.
+	static LevelCompleteCameraScript Park(bool board, int n)
+	{
+		LevelCompleteCameraScript cam = Add<LevelCompleteCameraScript>("LevelCompleteCamera");
+		cam.transform.position = new Vector3(0, 5, -10);
+		(cam.levelManager = Obj("Level Manager", null, false).AddComponent<LevelManagerScript>()).showPassengersOnLevelComplete = board;
+		PassengerSpawnerScript s = cam.passengerSpawner = Add<PassengerSpawnerScript>("Spawner");
+		s.busDoor = Obj("Door");
+		s.busGlass = new Material();
+		s.passengers = Enumerable.Range(0, n).Select(i => Add<BoxCollider>("Prisoner" + i).gameObject).ToArray();
+		foreach (GameObject p in s.passengers)
+			p.AddComponent<Animator>();
+		Spot(Obj("Level").transform, false, false);
+		GameObject bus = Bus();
+		bus.SetActive(true);
+		bus.transform.position = new Vector3(2, 1, 2);
+		Host.Step();
+		Wheels(Enter);
+		return cam;
+	}
+
 	static S Dialog<S>(string name, int buttons, out Transform t) where S : Component
 	{
 		GameObject d = Obj(name, null, false);
@@ -121,7 +142,7 @@ public class ParkingResultTests : GameTest
 	{
 		Host.LoadScene("Level");
 		Host.Step();
-		isLevelComplete = isLevelFail = ignoreCollision = isNeutral = true;
+		isLevelComplete = isLevelFail = ignoreCollision = isNeutral = Constants.isGameOver = true;
 		(GameObject.Find("LevelCompleteDialog") ?? GameObject.Find("LevelFailDialog")).SendMessage(button + "Clicked");
 		Host.Step();
 		Assert.Equal(scene, Host.SceneLog.Last());
@@ -173,14 +194,8 @@ public class ParkingResultTests : GameTest
 	[Fact]
 	public void FourWheelsParkThenCameraCirclesAndOpensCompleteDialog()
 	{
-		Transform c = Canvas(), cam = Add<LevelCompleteCameraScript>("LevelCompleteCamera").transform;
-		cam.position = new Vector3(0, 5, -10);
-		Spot(Obj("Level").transform, false, false);
-		GameObject bus = Bus();
-		bus.SetActive(true);
-		bus.transform.position = new Vector3(2, 1, 2);
-		Host.Step();
-		Wheels(Enter);
+		Transform c = Canvas(), cam = Park(false, 2).transform;
+		GameObject bus = GameObject.Find("Bus");
 		Host.Run(3f);
 		Assert.True(isLevelComplete && ignoreCollision && bus.GetComponent<Rigidbody>().isKinematic);
 		Assert.Equal(0, (new Vector3(3, 1, 4) - bus.transform.position).magnitude, 3);
@@ -192,6 +207,7 @@ public class ParkingResultTests : GameTest
 		Vector3 end = bus.transform.position + Quaternion.Euler(0, 120, 0) * new Vector3(-3, 4, -14);
 		Assert.Equal(0, (end - cam.position).magnitude, 2);
 		Assert.Equal("0001", Ui(c));
+		Assert.Equal(0, cam.GetComponent<LevelCompleteCameraScript>().passengerSpawner.transform.childCount);
 		NoErrors();
 	}
 
@@ -207,6 +223,7 @@ public class ParkingResultTests : GameTest
 		Wheels(Exit);
 		Assert.Equal("0000", Ui(c));
 		spot.SendMessage("EnableParkingSpot");
+		bus.transform.eulerAngles = new Vector3(0, 352, 0);
 		Wheels(Enter);
 		Assert.Equal("0100", Ui(c));
 		Wheels(Exit);
@@ -294,8 +311,20 @@ public class ParkingResultTests : GameTest
 	[Fact]
 	public void LevelFailButtonsRestartOrLeaveAndClearFlags()
 	{
-		Host.RegisterScene("Level", () => { Canvas(); Fail(); });
+		Host.RegisterScene("Level", () =>
+		{
+			Canvas();
+			Fail();
+			Obj("CarDestroyedCamera");
+			Bus().AddComponent<CarDamageScript>().gameObject.AddComponent<CarControl>().gameObject.SetActive(true);
+			Add<InputManager>("InputManager");
+		});
 		Press("Restart", "Level");
+		Host.Step();
+		GameObject bus = GameObject.Find("Bus");
+		bus.GetComponent<Rigidbody>().velocity = Vector3.forward * 20;
+		Host.Collide(bus, Obj("Wall"), Vector3.up);
+		Assert.Equal(99.28f, bus.GetComponent<CarDamageScript>().health, 3);
 		Press("MainMenu", "MainMenu");
 		Press("Levels", "LevelSelection");
 		Assert.Contains(Host.Events, e => e.Key == "3 Retry");
@@ -338,29 +367,27 @@ public class ParkingResultTests : GameTest
 	}
 
 	[Fact]
-	public void PassengersAllSpawnWalkAndBoardWithTwoOrFour()
+	public void ParkingBoardsEveryPassengerWhileTheCameraCircles()
 	{
-		foreach (int n in new[] { 2, 4 })
+		Transform c = Canvas();
+		PassengerSpawnerScript s = Park(true, 4).passengerSpawner;
+		Host.Run(12f);
+		Animator[] walkers = s.GetComponentsInChildren<Animator>();
+		Assert.Equal(4, walkers.Select(a => a.name).Distinct().Count());
+		Assert.All(walkers, a => Assert.True(a.GetBool("Walk") && a.transform.localPosition.z > 0));
+		Assert.Equal(90, s.busDoor.transform.localEulerAngles.y, 1);
+		Assert.Equal("0001", Ui(c));
+		Host.Run(17f);
+		GameObject door = Add<PassengerCheckInColliderScript>("CheckIn").gameObject;
+		BoxCollider driver = Add<BoxCollider>("Driver");
+		foreach (Animator a in walkers)
 		{
-			PassengerSpawnerScript s = Add<PassengerSpawnerScript>("Spawner");
-			s.busDoor = Obj("Door");
-			s.busGlass = new Material();
-			s.passengers = Enumerable.Range(0, n).Select(i => Add<BoxCollider>("Prisoner" + i).gameObject).ToArray();
-			foreach (GameObject p in s.passengers)
-				p.AddComponent<Animator>();
-			s.SpawnPassengers();
-			Host.Run(2f * n);
-			Animator[] walkers = s.GetComponentsInChildren<Animator>();
-			Assert.Equal(n, walkers.Select(a => a.name).Distinct().Count());
-			Assert.All(walkers, a => Assert.True(a.GetBool("Walk") && a.transform.localPosition.z > 0));
-			Assert.Equal(90, s.busDoor.transform.localEulerAngles.y, 1);
-			GameObject door = Add<PassengerCheckInColliderScript>("CheckIn").gameObject;
-			Host.Trigger(door, walkers[0].GetComponent<BoxCollider>(), Enter);
-			Host.Trigger(door, Add<BoxCollider>("Bus"), Enter);
-			Host.Step();
-			Assert.Equal(n - 1, s.transform.childCount);
-			Assert.NotNull(GameObject.Find("Bus"));
+			Assert.Equal(15, a.transform.localPosition.z, 2);
+			Host.Trigger(door, a.GetComponent<BoxCollider>(), Enter);
 		}
+		Host.Trigger(door, driver, Enter);
+		Host.Step();
+		Assert.True(s.transform.childCount == 0 && driver);
 		NoErrors();
 	}
 }

@@ -48,6 +48,9 @@ public class CamSmoothFollowScript : MonoBehaviour
     public void EnableCamera(bool flag)
     {
         isEnable = flag;
+        // Starts from where the car stands now, not from the world origin.
+        if (flag)
+            ResetSmoothFollow();
     }
 
 	void LateUpdate()

@@ -223,8 +223,10 @@ public class CarCollisionDetectionScript : MonoBehaviour {
 		Constansts.isLevelFail = true;
 		gamePlayUI.SetActive(false);
 		if(canShowHitPoint && other != null){
-			// Uses the first contact point as the spot the hit camera looks at.
+			// Uses the first contact point as the spot the hit camera looks at; Update aims at it
+			// until ShowHitPoint takes over.
 			targetPos = other.contacts[0].point;
+			canLook = true;
 			if(targetPos.x > transform.position.x){
 				hitCamera.position = new Vector3(targetPos.x + 9.7f, targetPos.y + 3.6f , targetPos.z);
 			}else{
@@ -260,6 +262,11 @@ public class CarCollisionDetectionScript : MonoBehaviour {
 		gamePlayUI.SetActive (true);
 		GameObject carRecoverTimer = GameObject.Find ("Canvas").transform.Find ("CarRecoverTimer").gameObject;
 		carRecoverTimer.SetActive (true);
+		// A bus rewound out of the water gets its camera view back, and crash sounds again.
+		if (isDrown) {
+			isDrown = false;
+			mainCamera.SendMessage ("StartCamera");
+		}
 
 		StartCoroutine (DismissNeutral());
 	}

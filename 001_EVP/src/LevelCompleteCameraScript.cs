@@ -2,13 +2,16 @@ using UnityEngine;
 
 /// <summary>
 /// Level complete camera: on AnimateCamera it circles the parked bus, easing out over duration
-/// seconds, then opens the level complete dialog.
+/// seconds, then opens the level complete dialog. Levels that show passengers start them boarding
+/// meanwhile.
 /// </summary>
 public class LevelCompleteCameraScript : MonoBehaviour {
 
 	public float duration = 2f;
 	// Degrees turned around the bus.
 	public float orbitAngle = 120f;
+	public LevelManagerScript levelManager;
+	public PassengerSpawnerScript passengerSpawner;
 
 	private Transform bus;
 	private Vector3 offset;
@@ -20,6 +23,9 @@ public class LevelCompleteCameraScript : MonoBehaviour {
 		offset = transform.position - bus.position;
 		timer = 0;
 		isAnimating = true;
+		if (levelManager.showPassengersOnLevelComplete) {
+			passengerSpawner.SpawnPassengers ();
+		}
 	}
 
 	void Update () {

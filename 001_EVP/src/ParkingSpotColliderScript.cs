@@ -92,8 +92,8 @@ public class ParkingSpotColliderScript : MonoBehaviour {
 	void OnTriggerEnter(Collider collider){
 		if(collider.gameObject.name.Contains("Wheel") && isEnabled){
 			// Wheels count only when the bus heading differs from the spot's by more than 80
-			// degrees; otherwise a turn-around warning appears.
-			if(Mathf.Abs(transform.eulerAngles.y - Mathf.Abs(collider.transform.root.eulerAngles.y)) > 80 && isDirectionEnabled){
+			// degrees, measured the short way round; otherwise a turn-around warning appears.
+			if(Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, collider.transform.root.eulerAngles.y)) > 80 && isDirectionEnabled){
 				
 				wheelColliderCount ++;
 				

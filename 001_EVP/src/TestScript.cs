@@ -35,4 +35,9 @@ public class TestScript : MonoBehaviour {
 		// Goes straight to Unity Ads, without trying an AdMob video first.
 		adsManager.ShowUnityAd (gameObject, true);
 	}
+
+	//To receive the video result from unity ad
+	public void CallBackMethod(bool isSuccess){
+		Debug.Log ("Test panel video result: " + isSuccess);
+	}
 }

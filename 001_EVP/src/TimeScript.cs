@@ -29,7 +29,7 @@ public class TimeScript : MonoBehaviour {
 		} else {
 			gameTime = gameTime + 1 * Time.deltaTime;
 			string minutes = Mathf.Floor (gameTime / 60).ToString ("00");
-			string seconds = (gameTime % 60).ToString ("00");
+			string seconds = Mathf.Floor (gameTime % 60).ToString ("00");
 			timeText.text = minutes + ":" + seconds;
 			// The exact equality holds throughout the whole second in which the floored time
 			// matches. levelTime loses the third star; twice levelTime loses the second. For

@@ -29,6 +29,15 @@ public class UnityAdsRewardedButton : MonoBehaviour
 			return;
 
 		var options = new ShowOptions ();
+		options.resultCallback = HandleShowResult;
 		Advertisement.Show(zoneId, options);
+	}
+
+	private void HandleShowResult (ShowResult result)
+	{
+		// Only a finished video pays; skipped or failed ones award nothing.
+		if (result == ShowResult.Finished) {
+			PlayerPrefs.SetInt ("Coins", PlayerPrefs.GetInt ("Coins", 0) + rewardQty);
+		}
 	}
 }

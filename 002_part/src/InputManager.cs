@@ -27,9 +27,11 @@ public class InputManager : MonoBehaviour {
 		// The stored setting counts from 1 and controlNum from 0. Values 0 and 1 are buttons, 2 is
 		// tilt and 3 takes steerValue from SetSteerValue.
 		controlNum = PlayerPrefs.GetInt("Controls", 1) - 1;
-		// Time.timeScale outlives scene loads, so slow motion is cleared on every (re)load.
+		// Time.timeScale and the flags outlive scene loads, so slow motion and a wreck's game over
+		// are cleared on every (re)load.
 		Time.timeScale = 1;
 		Constants.isSlowMotion = false;
+		Constants.isGameOver = false;
 		camManager = GameObject.Find("Main Camera");
 		buttonSound = (AudioSource) GameObject.Find("ButtonSound").GetComponent(typeof(AudioSource));
 		carControl = (CarControl) GameObject.FindGameObjectWithTag("Car").GetComponent(typeof(CarControl));

@@ -286,6 +286,9 @@ namespace EVP
 			} else if (controlNum == 3) { // Steering Wheel
 				print (steerValue);
 			}
+			vehicleControl.steerValue = steerValue;
+			vehicleControl.handbrakeValue = handbrakeValue;
+			vehicleControl.motorInput = motorInput;
 		}
 
 	}
