@@ -29,6 +29,7 @@ public class CameraTests : GameTest
 		com.localPosition = Vector3.up;
 		Obj("CockpitCamera", car).transform.localPosition = Cockpit;
 		Obj("BonnetCamera", car).transform.localPosition = Bonnet;
+		Obj("WheelCamera", car).transform.localPosition = -Cockpit;
 		GameObject cam = Obj("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
@@ -78,6 +79,17 @@ public class CameraTests : GameTest
 		Host.Step();
 		Assert.Null(t.parent);
 		Near(com.position + Vector3.up * 10, t.position);
+		foreach (int view in new[] { 0, 3, 8, 5 })
+		{
+			cam.SendMessage("ShowCameraType", 1);
+			cam.SendMessage("ShowCameraType", view);
+			Assert.False(t.GetComponent<TopViewCameraScript>().enabled);
+		}
+		cam.SendMessage("ShowCameraType", 0);
+		cam.SendMessage("ShowCameraType", 5);
+		Assert.Same(car, t.parent);
+		Near(-Cockpit, t.localPosition);
+		Assert.False(t.GetComponent<CamSmoothFollowScript>().enabled);
 		NoErrors();
 	}
 
@@ -174,6 +186,12 @@ public class CameraTests : GameTest
 		Drive(4, new Vector3(10, 0, 0));
 		Near(com.position + new Vector3(-10, 5, 0), f.transform.position, 0.1f);
 		Faces(f.transform, com.position + Vector3.up * 2.5f);
+		f.enabled = false;
+		car.position += new Vector3(0, 0, -50);
+		Host.Step();
+		f.enabled = true;
+		Host.Run(3);
+		Near(com.position + new Vector3(0, 5, -10), f.transform.position, 0.1f);
 	}
 
 	[Fact]
@@ -309,7 +327,7 @@ public class CameraTests : GameTest
 		for (int i = 1; i < 5; i++)
 			((MonoBehaviour)views[i]).enabled = false;
 		CameraControl c = cam.AddComponent<CameraControl>();
-		c.numOfCamerasScripts = 5;
+		c.numOfCamerasScripts = 6;
 		Host.Step();
 		for (int n = 1; n <= 5; n++)
 		{

@@ -255,7 +255,7 @@ public class CrashTests : GameTest
 		Transform wheels = Obj("Wheels", bt).transform, l = Add<WheelAlignment>("WheelL", wheels).transform;
 		var vh = A<VehicleHealthScript>(Off("VehicleHealthScript"));
 		vh.healthImage = Add<Image>("Fill", Off("HealthBar").transform);
-		vh.healthImage.fillAmount = 0.02f;
+		vh.healthImage.fillAmount = 1;
 		vh.cam = A<CameraShakeScript>(Off("FailCam")).transform;
 		vh.fireParticles = Off("Fire").transform;
 		vh.blastSound = Add<AudioSource>("Blast");
@@ -265,7 +265,14 @@ public class CrashTests : GameTest
 		var man = Gunman(null, false);
 		Run(3);
 		Equal(0, man.gunSound.PlayCount);
+		for (int i = 0; i < 8; i++, Step())
+			wall.gameObject.SetActive(i % 3 == 2);
+		Run(0.25f);
+		Equal(4, man.gunSound.PlayCount);
+		wall.gameObject.SetActive(true);
+		Run(3);
 		wall.gameObject.SetActive(false);
+		vh.healthImage.fillAmount = 0.02f;
 		Run(6);
 		True(man.gunSound.PlayCount >= 4 && bus.tag == "Untagged" && On(vh.fireParticles.gameObject) && On(vh.cam.gameObject) && !On(cam));
 		True(wheels.childCount == 0 && rb.velocity.y == 250f && l.GetComponent<Rigidbody>().velocity.x < -0.12f);

@@ -203,6 +203,8 @@ public class GarageAdsTests : GameTest
 		Assert.Equal(11, paid);
 		Once("rewarded video shown", "Unity Ads show");
 		Assert.True(admob.IsVideoAdLoaded());
+		ads.ShowVideoAd();
+		Assert.Equal(11, paid);
 		NoErrors();
 	}
 
@@ -262,9 +264,10 @@ public class GarageAdsTests : GameTest
 		NoErrors();
 	}
 
-	ScreenShotScript Snapshot()
+	ScreenShotScript Snapshot(bool ads = true)
 	{
-		Ads().RequestBanner();
+		if (ads)
+			Ads().RequestBanner();
 		GameObject bus = Add<Rigidbody>("Bus").gameObject;
 		bus.tag = "Car";
 		Obj("Sounds", bus.transform);
@@ -305,7 +308,7 @@ public class GarageAdsTests : GameTest
 	public void SnapshotSavesToGallery()
 	{
 		bool existed = Directory.Exists("/mnt/sdcard");
-		ScreenShotScript s = Snapshot();
+		ScreenShotScript s = Snapshot(false);
 		s.SnapshotButtonClicked();
 		Host.Step();
 		s.SaveToGalleryClicked();
@@ -453,6 +456,6 @@ public class GarageAdsTests : GameTest
 		Rigidbody body = Add<Rigidbody>("Moto");
 		body.gameObject.AddComponent<MotoTest>();
 		Host.Step(0.05f);
-		Assert.Equal(-0.5f, body.velocity.x, 4);
+		Assert.Equal(-10f, body.velocity.x, 4);
 	}
 }

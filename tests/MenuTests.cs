@@ -83,7 +83,7 @@ public class MenuTests : GameTest
 		a.speed = 100f;
 		a.positionXMovement = a.positionYMovement = 50f;
 		if (a is LevelIntroAnimationSpriteScript)
-			a.levelImages = new[] { on, new Sprite(), new Sprite(), new Sprite(), off };
+			a.levelImages = Enumerable.Range(0, 6).Select(i => new Sprite()).ToArray();
 		a.SetLevelNum(level);
 		return a;
 	}
@@ -381,13 +381,13 @@ public class MenuTests : GameTest
 	[Fact]
 	public void LevelIntroSpritesSlideAndFadeWithoutRepeating()
 	{
-		var a = Intro<LevelIntroAnimationSpriteScript>(typeof(Image), 1);
+		var a = Intro<LevelIntroAnimationSpriteScript>(typeof(Image), 2);
 		a.gameObject.SetActive(true);
 		Host.Run(0.6f);
 		Assert.True(Fading(a, "Bg1"));
 		Image[] bgs = a.GetComponentsInChildren<Image>();
 		for (int f = 0; f < 600; f++, Host.Step())
-			Assert.True(bgs[0].sprite != bgs[1].sprite && a.levelImages.Skip(1).Contains(bgs[f % 2].sprite));
+			Assert.True(bgs[0].sprite != bgs[1].sprite && a.levelImages.Skip(3).Contains(bgs[f % 2].sprite));
 		NoErrors();
 	}
 

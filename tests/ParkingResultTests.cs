@@ -388,6 +388,9 @@ public class ParkingResultTests : GameTest
 		Host.Trigger(door, driver, Enter);
 		Host.Step();
 		Assert.True(s.transform.childCount == 0 && driver);
+		s.SpawnPassengers();
+		Host.Run(8f);
+		Assert.Equal(4, s.transform.childCount);
 		NoErrors();
 	}
 }

@@ -103,6 +103,7 @@ public class AdsManager : MonoBehaviour {
 	public void ShowVideoAd(){
 		videoAdCount = 2;
 		isRequestedRewardedVideo = false;
+		onVideoSuccessEvent = null;
 		admob.ShowVideoAd(gameObject);
 	}
 
@@ -134,10 +135,12 @@ public class AdsManager : MonoBehaviour {
 
 	//To receive success message from unity ad
 	public void CallBackMethod(bool isSuccess){
-		// Runs the last stored callback whatever isSuccess holds. The callback is kept, so a later
-		// message runs it again.
-		if (onVideoSuccessEvent != null)
-			onVideoSuccessEvent ();
+		// A paid video runs the stored callback once; it is cleared so no later message runs it.
+		if (isSuccess && onVideoSuccessEvent != null) {
+			UnityAction onSuccessEvent = onVideoSuccessEvent;
+			onVideoSuccessEvent = null;
+			onSuccessEvent ();
+		}
 	}
 
 	public bool IsUnityAdAvailabe(){

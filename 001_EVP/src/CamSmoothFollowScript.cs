@@ -35,12 +35,14 @@ public class CamSmoothFollowScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Cached here so that DoSmoothFollow, which runs later, has it.
+    /// Cached here so that DoSmoothFollow, which runs later, has it. The follow restarts from where
+    /// the car stands, so a move made while disabled does not count as speed.
     /// </summary>
     void OnEnable()
     {
         // Cache quickly accessible components
         m_transform = GetComponent<Transform>();
+        ResetSmoothFollow();
     }
 
    

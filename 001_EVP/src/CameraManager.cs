@@ -103,6 +103,7 @@ public class CameraManager : MonoBehaviour {
 				// Behind view
 				orbitScript.enabled = false;
 				touchOrbitScript.enabled = false;
+				topViewCam.enabled = false;
 				smoothFollow.enabled = true;
 				// Detaching undoes the parenting done by the cockpit and bonnet views;
 				// smoothFollow sits on this same object.
@@ -112,6 +113,7 @@ public class CameraManager : MonoBehaviour {
 				touchOrbitScript.enabled = true;
 				touchOrbitScript.target = target;
 				orbitScript.enabled = false;
+				topViewCam.enabled = false;
 				smoothFollow.enabled = false;
 				smoothFollow.transform.parent = null;
 				transform.GetComponent<Camera>().fieldOfView = 60.0f;		
@@ -149,6 +151,7 @@ public class CameraManager : MonoBehaviour {
 			//	Set local position zero and set field of view to normal
 				orbitScript.enabled = false;
 				touchOrbitScript.enabled = false;
+				topViewCam.enabled = false;
 				smoothFollow.enabled = false;
 				transform.parent=target;
 				transform.localPosition = bonnetCamera.transform.localPosition;
@@ -160,6 +163,10 @@ public class CameraManager : MonoBehaviour {
 			case 5:
 				orbitScript.enabled = false;
 				touchOrbitScript.enabled = false;
+				topViewCam.enabled = false;
+				smoothFollow.enabled = false;
+				// Like the cockpit view, the wheel anchor's local pose only holds as a child of the car.
+				transform.parent=target;
 				transform.localPosition = wheelCamera.transform.localPosition;
 				transform.localRotation = wheelCamera.transform.localRotation;
 				transform.GetComponent<Camera>().fieldOfView = 60.0f;	

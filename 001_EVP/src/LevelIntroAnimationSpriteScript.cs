@@ -136,15 +136,14 @@ public class LevelIntroAnimationSpriteScript : MonoBehaviour
 		int n = GetBgNum ();
 		if (image != null)
 		{
-			// The index runs from levelNum to levelNum + 2, so levelImages must have at least
-			// levelNum + 3 entries.
-			image.sprite = levelImages[n];
+			// Each level has three images in a row, so levelImages needs 3 × levelNum entries.
+			image.sprite = levelImages[(levelNum - 1) * 3 + n - 1];
 		}
 	}
 
 	private int GetBgNum()
 	{
-		int _bgNum = Random.Range (levelNum, levelNum + 3);
+		int _bgNum = Random.Range (1, 4);
 		if (_bgNum == bgNum)
 		{
 			_bgNum = GetBgNum ();

@@ -9,7 +9,7 @@ public class MotoTest : MonoBehaviour {
 	}
 	
 	void Update () {
-		// Speed is scaled by frame time: speed 10 at 60 fps moves about 0.17 units per second.
-		gameObject.GetComponent<Rigidbody> ().velocity = Vector3.left * Time.deltaTime * speed;
+		// Velocity is already per second: speed 10 moves 10 units per second at any frame rate.
+		gameObject.GetComponent<Rigidbody> ().velocity = Vector3.left * speed;
 	}
 }

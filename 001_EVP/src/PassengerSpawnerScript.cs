@@ -15,9 +15,12 @@ public class PassengerSpawnerScript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Darkens the glass and opens the door before the first passenger appears a second later.
+	/// Darkens the glass and opens the door before the first passenger appears a second later. Each
+	/// call starts a fresh set, so every index can be drawn again.
 	/// </summary>
 	public void SpawnPassengers(){
+		StopAllCoroutines();
+		indexArray.Clear();
 		busGlass.color = new Color(0f,0f,0f,1);
 		iTween.RotateTo(busDoor, iTween.Hash("time" , 1, "y", 90, "easetype", iTween.EaseType.easeInOutSine, "islocal", true ));
 		StartCoroutine(Spawn(1));

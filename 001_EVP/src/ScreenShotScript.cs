@@ -84,7 +84,9 @@ public class ScreenShotScript : MonoBehaviour {
 			buttonSound.Play ();
 		}
 		if (CheckForInternetConnection()) {
-			adsManager.LogEvent ("FB Share Clicked");
+			if (adsManager != null) {
+				adsManager.LogEvent ("FB Share Clicked");
+			}
 		} else {
 			ShowToast toast = GameObject.Find("Toast").GetComponent<ShowToast>();
 			toast.showToastOnUiThread("Error! Internet not Connected");
@@ -95,7 +97,9 @@ public class ScreenShotScript : MonoBehaviour {
 		if (PlayerPrefs.GetInt ("Sfx", 0) == 0) {
 			buttonSound.Play ();
 		}
-		adsManager.LogEvent ("Save to Gallery Clicked");
+		if (adsManager != null) {
+			adsManager.LogEvent ("Save to Gallery Clicked");
+		}
 		StartCoroutine (TakeSnapshotAndSaveToGallery (Screen.width, Screen.height));
 	}
 
@@ -128,9 +132,9 @@ public class ScreenShotScript : MonoBehaviour {
 					using (StreamReader reader = new StreamReader(resp.GetResponseStream())){
 						//We will read data via the response stream
 						char[] cs = new char[80];
-						reader.Read(cs, 0, cs.Length);
-						foreach(char ch in cs){
-							html +=ch;
+						int count = reader.Read(cs, 0, cs.Length);
+						for(int c = 0; c < count; c++){
+							html +=cs[c];
 						}
 					}
 				}
@@ -151,16 +155,18 @@ public class ScreenShotScript : MonoBehaviour {
 			Directory.CreateDirectory ("/mnt/sdcard/CarParking/");
 		}
 		// The timestamp to the second keeps file names distinct, for example
-		// CarParking01312024153045.png; two saves within one second overwrite each other.
-		string fileName = "/mnt/sdcard/CarParking/CarParking" + System.DateTime.Now.ToString ("MMddyyyyHHmmss") + ".png";
-		// The bytes are JPEG at quality 100, even though the file name ends in .png.
+		// CarParking01312024153045.jpg; two saves within one second overwrite each other.
+		string fileName = "/mnt/sdcard/CarParking/CarParking" + System.DateTime.Now.ToString ("MMddyyyyHHmmss") + ".jpg";
+		// The bytes are JPEG at quality 100, as the .jpg name says.
 		var bytes = _screenShot.EncodeToJPG(100);
 		File.WriteAllBytes (fileName,bytes);
 		Application.OpenURL (fileName);
 
 		ShowToast toast = GameObject.Find ("Toast").GetComponent<ShowToast> ();
 		toast.showToastOnUiThread ("Snapshot saved to gallery!");
-		adsManager.LogEvent ("Save to Gallery Clicked");
+		if (adsManager != null) {
+			adsManager.LogEvent ("Save to Gallery Clicked");
+		}
 	}
 
 	public static IEnumerator TakeSnapshotAndUseOld(int width, int height, Image image, string name) {
@@ -206,8 +212,11 @@ public class ScreenShotScript : MonoBehaviour {
 
 		yield return new WaitForEndOfFrame();
 
-		// Unlike the overload above, the previous _screenShot is not destroyed here; CrossClicked
-		// is what frees it.
+		// As in the overload above, the previous capture is destroyed first; CrossClicked frees the
+		// last one.
+		if (_screenShot != null) {
+			Destroy (_screenShot);
+		}
 		_screenShot = new Texture2D(width, height, TextureFormat.RGB24, false);
 		_screenShot.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		_screenShot.Apply();

@@ -27,6 +27,7 @@ public class ShootigScript : MonoBehaviour {
 	private Animator animator;
 	private Transform target;
 	private bool isDead;
+	private bool isShooting;
 	private VehicleHealthScript vehicleHealthScript;
 
 	// Use this for initialization
@@ -42,12 +43,15 @@ public class ShootigScript : MonoBehaviour {
 	}
 
 	public void StartShooting() {
-		StartCoroutine (Shoot(0f));
+		if (!isShooting) {
+			isShooting = true;
+			StartCoroutine (Shoot(0f));
+		}
 	}
 
 	/// <summary>
-	/// Self-rescheduling loop: every 1.5 to 2.5 seconds it toggles the Fire state while active, and
-	/// forces it off while inactive. The chain stops only on death.
+	/// Self-rescheduling loop: every 1.5 to 2.5 seconds it toggles the Fire state while active. Once
+	/// inactive it forces Fire off and ends, so a later sighting starts one new loop.
 	/// </summary>
 	private IEnumerator Shoot(float delay) {
 		yield return new WaitForSeconds (delay);
@@ -61,7 +65,11 @@ public class ShootigScript : MonoBehaviour {
 			gunAnimator.SetBool ("Fire", fire);
 			animator.SetBool ("Fire", fire);
 			float rotateDelay = Random.Range (1.5f, 2.5f);
-			StartCoroutine (Shoot (rotateDelay));
+			if (isActive) {
+				StartCoroutine (Shoot (rotateDelay));
+			} else {
+				isShooting = false;
+			}
 			if (fire) {
 				StartCoroutine (GunSound (0f));
 			}

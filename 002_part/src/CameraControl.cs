@@ -45,6 +45,8 @@ public class CameraControl : MonoBehaviour
                 i++;
             }
         }
+        // Switching cycles only through the slots filled, however large the array.
+        numOfCamerasScripts = i;
     }
 
     public virtual void SwitchCamera()
