@@ -12,38 +12,29 @@ public class CameraControl : MonoBehaviour
 
     public virtual void Start()
     {
-        int i = default(int);
         // The size must be at least 3 plus the CamFixTo and DungeonCamera counts, so 2 and 1 need
         // 6. A smaller size throws IndexOutOfRangeException while filling.
         cameraScriptArray = new MonoBehaviour[numOfCamerasScripts];
-        i = 0;
+        int i = 0;
         // Slot order sets the switching cycle: follow, fixed views, the two look-at views, then
         // dungeon views.
         cameraScriptArray[i] = (MonoBehaviour)transform.GetComponent("CamSmoothFollowScript");
         i++;
         Component[] scripts = transform.GetComponents(typeof(CamFixTo));
-        for (int e = 0; e < scripts.Length; e++)
+        for (int j = 0; j < scripts.Length; j++)
         {
-            {
-                CamFixTo l5 = null;
-                l5 = (CamFixTo)scripts[e];
-                cameraScriptArray[i] = l5;
-                i++;
-            }
+            cameraScriptArray[i] = (CamFixTo)scripts[j];
+            i++;
         }
         cameraScriptArray[i] = (MonoBehaviour)transform.GetComponent("CamSmoothLookAt");
         i++;
         cameraScriptArray[i] = (MonoBehaviour)transform.GetComponent("CamSmoothLookAtFromPos");
         i++;
         scripts = transform.GetComponents(typeof(DungeonCamera));
-        for (int f = 0; f < scripts.Length; f++)
+        for (int j = 0; j < scripts.Length; j++)
         {
-            {
-                DungeonCamera l6 = null;
-                l6 = (DungeonCamera)scripts[f];
-                cameraScriptArray[i] = l6;
-                i++;
-            }
+            cameraScriptArray[i] = (DungeonCamera)scripts[j];
+            i++;
         }
         // Switching cycles only through the slots filled, however large the array.
         numOfCamerasScripts = i;
