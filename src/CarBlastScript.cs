@@ -26,8 +26,7 @@ public class CarBlastScript : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        Vector3 forcePos = new Vector3();
-        forcePos = new Vector3(0f, 5f, 0f);
+        Vector3 forcePos = new Vector3(0f, 5f, 0f);
 
         // Upward push of (0, 5, 0) times force; with force 50 that is 250 along world up.
         GetComponent<Rigidbody>().AddForce(forcePos * force);

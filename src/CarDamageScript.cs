@@ -79,14 +79,11 @@ public class CarDamageScript : MonoBehaviour
 
     public virtual IEnumerator OnImpulse()
     {
-        Vector3 initialVelocity = new Vector3();
-        Vector3 newVelocity = new Vector3();
-
-        initialVelocity = transform.GetComponent<Rigidbody>().velocity;
+        Vector3 initialVelocity = transform.GetComponent<Rigidbody>().velocity;
         yield return null;
         yield return null;
         yield return null;
-        newVelocity = transform.GetComponent<Rigidbody>().velocity;
+        Vector3 newVelocity = transform.GetComponent<Rigidbody>().velocity;
 
         Vector3 result = initialVelocity - newVelocity;
 

@@ -156,10 +156,8 @@ public class LevelIntroAnimationScript : MonoBehaviour
 	private IEnumerator GetBg(RawImage sprite)
 	{
 		int num = GetBgNum();
-		string filePath = string.Empty;
-
 		// Level intro images are named Level{n}-{1..3}.png.
-		filePath = Application.streamingAssetsPath + "/LevelIntroImages/Level" + levelNum + "-" + num + ".png";
+		string filePath = Application.streamingAssetsPath + "/LevelIntroImages/Level" + levelNum + "-" + num + ".png";
 		WWW linkstream = new WWW(filePath);
 		while (!linkstream.isDone)
 		{

@@ -15,9 +15,7 @@ public class UnityAdsScript : MonoBehaviour {
 
 	void Start ()
 	{
-		string gameId = null;
-
-		gameId = androidGameId;
+		string gameId = androidGameId;
 		
 		// Initialization is skipped, with a log, when the ID is empty, the platform is unsupported
 		// or the SDK is already initialized.

@@ -37,8 +37,7 @@ public class VIdeoPlayerScript : MonoBehaviour
 		int j = 0;
 		while (i <= numberOfFrames)
 		{
-			string fileName = string.Empty;
-			fileName = Application.streamingAssetsPath + framePrefix + i + ".png";
+			string fileName = Application.streamingAssetsPath + framePrefix + i + ".png";
 			WWW linkstream = new WWW(fileName);
 			while (!linkstream.isDone)
 			{
