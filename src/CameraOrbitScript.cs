@@ -42,9 +42,9 @@ public class CameraOrbitScript : MonoBehaviour
         // ignored. On a 1080-high screen that means below y = 216.
         margin = new Rect(Screen.width * 0.0f, Screen.height * 0.2f, Screen.width, Screen.height * 1.0f);
 
-        for (float i = 0; i < Input.touchCount; i++)
+        for (int i = 0; i < Input.touchCount; i++)
         {
-            touch = Input.GetTouch((int)i);
+            touch = Input.GetTouch(i);
             if (margin.Contains(touch.position))
             {
                 // With the default speeds of 0, dragging does not rotate until the speeds are set.

@@ -47,9 +47,9 @@ public class CarBlastScript : MonoBehaviour
         while (wheels.childCount > 0)
         {
             Transform wheel = wheels.GetChild(0);
-            MeshCollider meshCollider = (MeshCollider)wheel.gameObject.AddComponent(typeof(MeshCollider));
+            MeshCollider meshCollider = wheel.gameObject.AddComponent<MeshCollider>();
             meshCollider.convex = true;
-            Destroy((WheelAlignment)wheel.GetComponent(typeof(WheelAlignment)));
+            Destroy(wheel.GetComponent<WheelAlignment>());
             wheel.parent = null;
             wheel.gameObject.AddComponent(typeof(Rigidbody));
             wheel.GetComponent<Rigidbody>().mass = 200f;

@@ -21,7 +21,7 @@ public class CarLightsScript : MonoBehaviour
     public virtual void Start()
     {
         if (GameObject.Find("InputManager"))
-            inputManager = (InputManager)GameObject.Find("InputManager").GetComponent(typeof(InputManager));
+            inputManager = GameObject.Find("InputManager").GetComponent<InputManager>();
     }
 
     public virtual void Update()

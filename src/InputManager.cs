@@ -33,8 +33,8 @@ public class InputManager : MonoBehaviour {
 		Constants.isSlowMotion = false;
 		Constants.isGameOver = false;
 		camManager = GameObject.Find("Main Camera");
-		buttonSound = (AudioSource) GameObject.Find("ButtonSound").GetComponent(typeof(AudioSource));
-		carControl = (CarControl) GameObject.FindGameObjectWithTag("Car").GetComponent(typeof(CarControl));
+		buttonSound = GameObject.Find("ButtonSound").GetComponent<AudioSource>();
+		carControl = GameObject.FindGameObjectWithTag("Car").GetComponent<CarControl>();
 		carControl.reverseWithGear = reverseWithGear;
 	}
 	
