@@ -12,12 +12,12 @@ public class VIdeoPlayerScript : MonoBehaviour
     public int numberOfFrames;
 	public float repeatAfterTime;
 	public string framePrefix;
-	private Texture2D[] frameSprites;
+	private Texture2D[] frameTextures;
 	private int animFrameNum = 0;
 
 	private void Awake()
 	{
-		frameSprites = new Texture2D[numberOfFrames];
+		frameTextures = new Texture2D[numberOfFrames];
 		StartCoroutine(GetAnimationFrames());
 	}
 
@@ -48,7 +48,7 @@ public class VIdeoPlayerScript : MonoBehaviour
 				Debug.Log(linkstream.error);
 				yield break;
 			}
-			frameSprites[j] = linkstream.texture;
+			frameTextures[j] = linkstream.texture;
 			j++;
 			i++;
 		}
@@ -85,7 +85,7 @@ public class VIdeoPlayerScript : MonoBehaviour
 		// Bg is hidden only once the first frame is ready to replace it.
 		if (animFrameNum == 0)
 			transform.Find("Bg").gameObject.SetActive(false);
-		transform.GetComponent<RawImage>().texture = frameSprites[animFrameNum];
+		transform.GetComponent<RawImage>().texture = frameTextures[animFrameNum];
         // The frame interval is 0.12 s, so 10 frames take 9 × 0.12 = 1.08 s after the first
         // appears.
         if (animFrameNum < numberOfFrames - 1)
